@@ -98,7 +98,7 @@ namespace torderex.cybevan.Blocks
         {
             if (spawnPool != null)
             {
-                for (int i = 0; i < spawnPool._spawned.Count; i++)
+                for (int i = spawnPool._spawned.Count - 1; i >= 0; i--)
                 {
                     if (spawnPool._spawned[i] != null)
                     {

@@ -15,7 +15,7 @@ using UnityEngine.UI;
 public static class Scenes
 {
     public const float Frame = 0.02f;
-    public static readonly string[] PieceTypes = { "1x2", "2x2", "2x4" };
+    static readonly string[] PieceTypes = { "1x2", "2x2", "2x4" };
     static readonly List<GameObject> roots = new List<GameObject>();
 
     public static void Register()
@@ -24,7 +24,7 @@ public static class Scenes
         Player.RegisterScene("BuildBlocks", BuildBlocks);
     }
 
-    public static TextAsset Resource(string file) =>
+    static TextAsset Resource(string file) =>
         new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", file)));
 
     /// <summary>Roots stay inactive until the scene is complete, so every Awake sees the whole scene.</summary>

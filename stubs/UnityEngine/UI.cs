@@ -31,7 +31,6 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
     }
 
     public class Image : Graphic
@@ -57,14 +56,13 @@ namespace UnityEngine.UI
     public class GraphicRaycaster : MonoBehaviour { }
 
     /// <summary>Its content follows a drag.</summary>
-    public class ScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class ScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler
     {
         public RectTransform content;
         Vector3 contentStart;
 
         public void OnBeginDrag(PointerEventData eventData) => contentStart = content.position;
         public void OnDrag(PointerEventData eventData) => content.position = contentStart + (Vector3)(eventData.position - eventData.pressPosition);
-        public void OnEndDrag(PointerEventData eventData) { }
     }
 
     /// <summary>Lays its active children side by side, left to right from its origin.</summary>
@@ -116,7 +114,7 @@ namespace UnityEngine.EventSystems
         {
             var hits = FindObjectsOfType<GraphicRaycaster>().Where(r => r.enabled)
                 .SelectMany(r => r.GetComponentsInChildren<Graphic>().Select((g, i) => (order: r.GetComponent<Canvas>()?.sortingOrder ?? 0, i, g)))
-                .Where(h => h.g.enabled && h.g.raycastTarget && ((RectTransform)h.g.transform).Contains(eventData.position));
+                .Where(h => h.g.enabled && ((RectTransform)h.g.transform).Contains(eventData.position));
             raycastResults.AddRange(hits.OrderByDescending(h => h.order).ThenByDescending(h => h.i).Select(h => new RaycastResult { gameObject = h.g.gameObject }));
         }
 

@@ -211,7 +211,7 @@ namespace torderex.cybevan.Blocks
             MarkStep();
         }
 
-        private bool OnStep()
+        private bool AtStep()
         {
             return CurrentState == BlocksState.NextStep || CurrentState == BlocksState.EnterKeyStep || CurrentState == BlocksState.ReturnLastLayer
                 || CurrentState == BlocksState.ReturnLastPart || CurrentState == BlocksState.QuitMerger;
@@ -244,7 +244,7 @@ namespace torderex.cybevan.Blocks
         private void Next()
         {
             BlocksModelData.Part part = CurrentModelPartData;
-            if (OnStep())
+            if (AtStep())
             {
                 Raise(BlocksState.LayerComplete, v => v.torderex_OnLayerComplete(this));
                 if (part.currentStepIndex < part.steps.Count - 1)
@@ -284,7 +284,7 @@ namespace torderex.cybevan.Blocks
         private void Previous()
         {
             BlocksModelData.Part part = CurrentModelPartData;
-            if (OnStep() && part.currentStepIndex > 0)
+            if (AtStep() && part.currentStepIndex > 0)
             {
                 ClearStep();
                 Raise(BlocksState.LastStep, v => v.torderex_OnLastStep(this));
@@ -292,7 +292,7 @@ namespace torderex.cybevan.Blocks
                 Raise(BlocksState.ReturnLastLayer, v => v.torderex_OnReturnLastLayer(this));
                 MarkStep();
             }
-            else if ((OnStep() || CurrentState == BlocksState.EnterNextPart) && partIndex > 0)
+            else if ((AtStep() || CurrentState == BlocksState.EnterNextPart) && partIndex > 0)
             {
                 ClearStep();
                 Raise(BlocksState.QuitCurrentPart, v => v.torderex_OnQuitCurrentPart(this));

@@ -259,6 +259,18 @@ public class BuildTests : PlayerTest
     }
 
     [Fact]
+    public void Splitting_a_part_turns_the_view_to_the_next_parts_merge_pose_even_the_last_part()
+    {
+        PlayerPrefs.SetString("torderex_SkipTo_Robot", "StartMergerNextPart,0,1");
+        Do("tap 1", "press continue", "wait 3");
+        var touch = Find<torderex_BlocksTouch>();
+        Bv.BuildData.parts[1].mergerRootSca = new Vector3(7, 7, 7);
+        touch.torderex_OnSplitCurrentPart(Bv);
+        Do("wait 3");
+        Assert.Equal(7, touch.transform.localScale.x, 2);
+    }
+
+    [Fact]
     public void Clicking_a_brick_named_WxH_previews_its_studs()
     {
         OpenRobot();

@@ -75,8 +75,8 @@ namespace torderex.cybevan.Blocks
                 ResetScale();
             }
 
-            // Raised as soon as the target is set, even while the transition is still running.
-            if (torderex_BlocksAnimationEvent.OnTouchRecoverEnd != null)
+            // With a transition it is raised from FixedUpdate, once the pose is reached.
+            if (!transition && torderex_BlocksAnimationEvent.OnTouchRecoverEnd != null)
                 torderex_BlocksAnimationEvent.OnTouchRecoverEnd();
         }
         void ResetScale()
@@ -157,8 +157,7 @@ namespace torderex.cybevan.Blocks
 
             //先前往下一组成品的进入拼装位置
             int nextPartIndex = mdPart.partIndex + 1;
-            // The last part is never a target here, because the index must stay below Count - 1.
-            if (nextPartIndex < bdData.parts.Count - 1)
+            if (nextPartIndex < bdData.parts.Count)
             {
                 BlocksBuildData.Part nextbdPart = bdData.parts[nextPartIndex];
                 SetTransform(nextbdPart.mergerRootPos, nextbdPart.mergerRootRot, nextbdPart.mergerRootSca, true);
@@ -251,11 +250,13 @@ namespace torderex.cybevan.Blocks
                 if (targetObj == null)
                     return;
                 // AnimationUpdate returns false once the target is reached, which ends the
-                // transition and recomputes the pinch limits.
+                // transition, recomputes the pinch limits and raises the recover-end event.
                 if (!AnimationUpdate(targetObj, targetPos, targetRot, targetSca, aniSpeed))
                 {
                     needMove = false;
                     ResetScale();
+                    if (torderex_BlocksAnimationEvent.OnTouchRecoverEnd != null)
+                        torderex_BlocksAnimationEvent.OnTouchRecoverEnd();
                 }
             }
         }

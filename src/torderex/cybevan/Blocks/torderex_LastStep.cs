@@ -107,7 +107,8 @@ namespace torderex.cybevan.Blocks
 					return;
 				}
             
-				needMove = false;
+				if (remainingParticles.Count == 0)
+					needMove = false;
 			}
 		}
 	}

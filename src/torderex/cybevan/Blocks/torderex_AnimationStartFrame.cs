@@ -1,4 +1,3 @@
-using torderex.animations;
 using UnityEngine;
 
 namespace torderex.cybevan.Blocks

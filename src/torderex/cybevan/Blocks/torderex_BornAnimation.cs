@@ -1,5 +1,3 @@
-using torderex.animations;
-using torderex.variables;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -117,16 +117,16 @@ namespace torderex.cybevan.Blocks
         static Material GetBlocksMaterial(Vector3 rgb)
         {
 
-            Material MAT = null;
-            if (!StandardMaterials.TryGetValue(rgb, out MAT))
+            Material material = null;
+            if (!StandardMaterials.TryGetValue(rgb, out material))
             {
-                MAT = Instantiate(StandardMaterial);
-                MAT.color = new Color(rgb.x / 255, rgb.y / 255, rgb.z / 255);
-                MAT.renderQueue = 2001 + StandardMaterials.Count;
-                StandardMaterials.Add(rgb, MAT);
+                material = Instantiate(StandardMaterial);
+                material.color = new Color(rgb.x / 255, rgb.y / 255, rgb.z / 255);
+                material.renderQueue = 2001 + StandardMaterials.Count;
+                StandardMaterials.Add(rgb, material);
             }
 
-            return MAT;
+            return material;
         }
 
         /// <summary>

@@ -96,11 +96,11 @@ namespace torderex.cybevan.Blocks
                     guideObj.localPosition = pos;
                 }
                
-                var fillRadio = len.magnitude / guideObjHeight;
+                var fillRatio = len.magnitude / guideObjHeight;
 
                 // Eases 30% of the way toward the target each frame, so the rate depends on frame
                 // rate.
-                var newVal = Mathf.Lerp(guideObj.localScale.y, fillRadio, 0.3f);
+                var newVal = Mathf.Lerp(guideObj.localScale.y, fillRatio, 0.3f);
 
                 guideObj.localScale = new Vector3(guideObj.localScale.x, newVal, guideObj.localScale.z);
             }

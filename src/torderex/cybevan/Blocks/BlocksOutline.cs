@@ -14,7 +14,7 @@ namespace torderex.cybevan.Blocks
     {
         /// <summary>
         /// Static and cleared in Awake. Entries whose keys have been destroyed remain until
-        /// RemoveForm or RemoveAll is called.
+        /// RemoveFrom or RemoveAll is called.
         /// </summary>
         public static Dictionary<Transform, Renderer> OutlineObjs = new Dictionary<Transform, Renderer>();
         private static SpawnPool spawnPool;
@@ -70,7 +70,7 @@ namespace torderex.cybevan.Blocks
             outline.transform.localScale = Vector3.one * 1.001f;
         }
 
-        public static void RemoveForm(Transform particle)
+        public static void RemoveFrom(Transform particle)
         {
             if (spawnPool == null)
             {

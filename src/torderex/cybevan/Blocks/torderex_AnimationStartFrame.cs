@@ -218,14 +218,14 @@ namespace torderex.cybevan.Blocks
 						// current step are shown.
 						for (int j=0; j<modelPart.steps.Count; ++j)
 						{
-							var x = partT.GetChild(j);
+							var stepT = partT.GetChild(j);
 							if (j <= modelPart.currentStepIndex)
 							{
-								SetModelActive(x, true);
+								SetModelActive(stepT, true);
 							}
 							else
 							{
-								SetModelActive(x, false);
+								SetModelActive(stepT, false);
 							}
 						}
 						continue;

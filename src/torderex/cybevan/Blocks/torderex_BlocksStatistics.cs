@@ -247,10 +247,10 @@ namespace torderex.cybevan.Blocks
             if (blocksBv.BuildData.parts.Count + 1 >= blocksBv.Progress)
             {
                 StatisticsManager.FinishLevel(sculptData.modelID, sculptData.modelStyle, blocksBv.Progress);
-                var torderex_Evaluate = FindObjectOfType<torderex_Evaluate>();
+                var evaluate = FindObjectOfType<torderex_Evaluate>();
                 // Needs a torderex_Evaluate in the scene; the duration is attached to the
                 // completion event through FormatTime.
-                float spendTime = torderex_Evaluate.GetSpendTime();
+                float spendTime = evaluate.GetSpendTime();
 
                 Debug.Log($"spendTime:{spendTime}");
 

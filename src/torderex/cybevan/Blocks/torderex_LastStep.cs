@@ -31,10 +31,10 @@ namespace torderex.cybevan.Blocks
 			currentParticles.Clear();
          
 			//加入目前步驟的水點
-			var points = partData.steps[partData.currentStepIndex].particles;
-			foreach (var y in points)
+			var particles = partData.steps[partData.currentStepIndex].particles;
+			foreach (var particle in particles)
 			{
-				currentParticles.Add(y);
+				currentParticles.Add(particle);
 			}
          
 			needMove = true;
@@ -80,9 +80,9 @@ namespace torderex.cybevan.Blocks
 				for (int i=0; i<(int)syncCount; ++i)
 				{
 					var pData = remainingParticles[i];
-					Transform partT = partObj.GetChild(pData.stepOfIndex).GetChild(pData.particleOfIndex);
-					partT.gameObject.SetActive(false);
-					partT.localPosition = pData.defaultPos;
+					Transform particleT = partObj.GetChild(pData.stepOfIndex).GetChild(pData.particleOfIndex);
+					particleT.gameObject.SetActive(false);
+					particleT.localPosition = pData.defaultPos;
 					
 					remainingParticles.Remove(pData);
 					
@@ -98,9 +98,9 @@ namespace torderex.cybevan.Blocks
 				{
 					//目標位置到了
 					var pData = currentParticles[0];
-					Transform partObj = this.partObj.GetChild(pData.stepOfIndex).GetChild(pData.particleOfIndex);
-					partObj.gameObject.SetActive(false);
-					partObj.localPosition = pData.defaultPos;
+					Transform particleT = partObj.GetChild(pData.stepOfIndex).GetChild(pData.particleOfIndex);
+					particleT.gameObject.SetActive(false);
+					particleT.localPosition = pData.defaultPos;
 					
 					//從清單中移掉
 					currentParticles.Remove(pData);

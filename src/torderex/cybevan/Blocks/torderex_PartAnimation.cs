@@ -25,7 +25,7 @@ namespace torderex.cybevan.Blocks
 		public override void torderex_OnReturnLastPart(torderex_BlocksBehaviour blocksBv)
 		{
 			// The cached part and its data refresh only when the current part changes.
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -46,7 +46,7 @@ namespace torderex.cybevan.Blocks
 		//零件完成後 進入下個部分
 		public override void torderex_OnEnterNextPart(torderex_BlocksBehaviour blocksBv)
 		{
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -65,7 +65,7 @@ namespace torderex.cybevan.Blocks
 		//零件完成
 		public override void torderex_OnPartComplete(torderex_BlocksBehaviour blocksBv)
 		{
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -90,7 +90,7 @@ namespace torderex.cybevan.Blocks
 		//開始建構最後零件
 		public override void torderex_OnLastStep(torderex_BlocksBehaviour blocksBv)
 		{
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -115,7 +115,7 @@ namespace torderex.cybevan.Blocks
 		//進入關鍵幀
 		public override void torderex_OnEnterKeyStep(torderex_BlocksBehaviour blocksBv)
 		{
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -136,7 +136,7 @@ namespace torderex.cybevan.Blocks
 		//進入下個步驟
 		public override void torderex_OnNextStep(torderex_BlocksBehaviour blocksBv)
 		{
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -157,7 +157,7 @@ namespace torderex.cybevan.Blocks
 		//進入合併
 		public override void torderex_OnEnterMerger(torderex_BlocksBehaviour blocksBv)
 		{
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -176,7 +176,7 @@ namespace torderex.cybevan.Blocks
 		//正常順序開始分解目前零件
 		public override void torderex_OnStartSplitCurrentPart(torderex_BlocksBehaviour blocksBv)
 		{
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -195,7 +195,7 @@ namespace torderex.cybevan.Blocks
 		//正常順序開始合併下零件
 		public override void torderex_OnStartMergerNextPart(torderex_BlocksBehaviour blocksBv)
 		{
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -214,7 +214,7 @@ namespace torderex.cybevan.Blocks
 		//正常順序合併下零件時
 		public override void torderex_OnMergerNextPart(torderex_BlocksBehaviour blocksBv)
 		{
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -233,7 +233,7 @@ namespace torderex.cybevan.Blocks
 		//分割目前零件
 		public override void torderex_OnSplitCurrentPart(torderex_BlocksBehaviour blocksBv)
 		{
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -252,7 +252,7 @@ namespace torderex.cybevan.Blocks
 		//退出合併 返回
 		public override void torderex_OnQuitMerger(torderex_BlocksBehaviour blocksBv)
 		{
-			if (Excessive(ref partObj, blocksBv.CurrentPartT))
+			if (SwitchPart(ref partObj, blocksBv.CurrentPartT))
 			{
 				modelPart = blocksBv.CurrentModelPartData;
 				buildPart = blocksBv.BuildData.parts[modelPart.partIndex];
@@ -296,7 +296,7 @@ namespace torderex.cybevan.Blocks
 		}
 		
 		//隔步立即改變
-		private bool Excessive(ref Transform oldObj, Transform newObj)
+		private bool SwitchPart(ref Transform oldObj, Transform newObj)
 		{
 			bool result = false;
 			if (oldObj != newObj)

@@ -28,7 +28,7 @@ namespace torderex.cybevan.Blocks
         Vector3 targetPos;
         int currentPageIndex = 0;
 
-        float minDargX = 0;
+        float minDragX = 0;
 
         private void OnEnable()
         {
@@ -102,12 +102,12 @@ namespace torderex.cybevan.Blocks
             points = new Vector3[pageCount];
             Vector3[] corners = new Vector3[4];
             pageSizeRect.GetWorldCorners(corners);
-            float radioX = corners[2].x - corners[0].x;
-            float W = corners[2].y - corners[0].y;
-            minDargX = radioX / 50;
+            float width = corners[2].x - corners[0].x;
+            float height = corners[2].y - corners[0].y;
+            minDragX = width / 50;
             for (int i = 0; i < points.Length; i++)
             {
-                points[i] = new Vector3(radioX * i *-1, W / 2, 0);
+                points[i] = new Vector3(width * i *-1, height / 2, 0);
             }
             
             // The dots appear only for more than one page. A single page disables scrolling.
@@ -150,10 +150,10 @@ namespace torderex.cybevan.Blocks
                 return;
             }
             float moveX = startDragPosX - pagesContain.position.x;
-            // A swipe needs to be shorter than commandDrag seconds and farther than minDargX. A
+            // A swipe needs to be shorter than commandDrag seconds and farther than minDragX. A
             // positive moveX means the content moved left, so it goes to the next page, clamped at
             // the ends.
-            if (Time.time-startDragTime < commandDrag && Mathf.Abs(moveX) > minDargX)
+            if (Time.time-startDragTime < commandDrag && Mathf.Abs(moveX) > minDragX)
             {
                 if (moveX > 0)
                 {

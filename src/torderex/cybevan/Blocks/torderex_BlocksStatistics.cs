@@ -38,11 +38,11 @@ namespace torderex.cybevan.Blocks
             // Command events are combined delegates, so each handler added here has to be removed
             // with the same method in OnDestroy or the static delegate keeps this destroyed object
             // alive.
-            torderex_BlocksCommandEvent.SkipBornAnimation = torderex_BlocksCommandEvent.SkipBornAnimation + OnSkipBornAnimation;
-            torderex_BlocksCommandEvent.SkipContinue = torderex_BlocksCommandEvent.SkipContinue + OnSkipContinue;
-            torderex_BlocksCommandEvent.UIControlStep = torderex_BlocksCommandEvent.UIControlStep + OnUIControlStep;
-            torderex_BlocksCommandEvent.VoiceControlStep = torderex_BlocksCommandEvent.VoiceControlStep + OnVoiceControlStep;
-            torderex_BlocksCommandEvent.Location = torderex_BlocksCommandEvent.Location + OnLocation;
+            torderex_BlocksCommandEvent.SkipBornAnimation += OnSkipBornAnimation;
+            torderex_BlocksCommandEvent.SkipContinue += OnSkipContinue;
+            torderex_BlocksCommandEvent.UIControlStep += OnUIControlStep;
+            torderex_BlocksCommandEvent.VoiceControlStep += OnVoiceControlStep;
+            torderex_BlocksCommandEvent.Location += OnLocation;
 
             // Start assumes TouchInputController.Instan already exists; only OnDestroy checks it
             // for null.
@@ -182,11 +182,11 @@ namespace torderex.cybevan.Blocks
             #region 验证事件
             // Mirrors the subscriptions in Start; the touch controller may already be gone during
             // scene teardown, hence the null check below.
-            torderex_BlocksCommandEvent.SkipBornAnimation = torderex_BlocksCommandEvent.SkipBornAnimation - OnSkipBornAnimation;
-            torderex_BlocksCommandEvent.SkipContinue = torderex_BlocksCommandEvent.SkipContinue - OnSkipContinue;
-            torderex_BlocksCommandEvent.UIControlStep = torderex_BlocksCommandEvent.UIControlStep - OnUIControlStep;
-            torderex_BlocksCommandEvent.VoiceControlStep = torderex_BlocksCommandEvent.VoiceControlStep - OnVoiceControlStep;
-            torderex_BlocksCommandEvent.Location = torderex_BlocksCommandEvent.Location - OnLocation;
+            torderex_BlocksCommandEvent.SkipBornAnimation -= OnSkipBornAnimation;
+            torderex_BlocksCommandEvent.SkipContinue -= OnSkipContinue;
+            torderex_BlocksCommandEvent.UIControlStep -= OnUIControlStep;
+            torderex_BlocksCommandEvent.VoiceControlStep -= OnVoiceControlStep;
+            torderex_BlocksCommandEvent.Location -= OnLocation;
             if (TouchInputController.Instan != null)
             {
                 TouchInputController.Instan.OnDragStart -= OnDragStart;

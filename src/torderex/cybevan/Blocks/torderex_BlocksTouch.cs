@@ -69,9 +69,9 @@ namespace torderex.cybevan.Blocks
             }
             else
             {
-                base.transform.localPosition = targetPos;
-                base.transform.localRotation = targetRot;
-                base.transform.localScale = targetSca;
+                transform.localPosition = targetPos;
+                transform.localRotation = targetRot;
+                transform.localScale = targetSca;
                 ResetScale();
             }
 
@@ -84,8 +84,8 @@ namespace torderex.cybevan.Blocks
             scaleValue = 0;
             // Example: local scale x 2 with multiples 3 and 0.3 gives a pinch range of -1.4 to +4,
             // so the scale stays between 0.6 and 6.
-            maxScaleValue = (base.transform.localScale.x * (maxScaleMultiple - 1));
-            minScaleValue = (base.transform.localScale.x * (minScaleMultiple - 1));
+            maxScaleValue = (transform.localScale.x * (maxScaleMultiple - 1));
+            minScaleValue = (transform.localScale.x * (minScaleMultiple - 1));
         }
         void RecoverView()
         {
@@ -103,7 +103,7 @@ namespace torderex.cybevan.Blocks
             TouchInputController.Instan.OnPinchStart += Instan_OnPinchStart;
             TouchInputController.Instan.OnPinchUpdate += touchController_OnPinchUpdate;
 
-            torderex_BlocksCommandEvent.Location = torderex_BlocksCommandEvent.Location + RecoverView;
+            torderex_BlocksCommandEvent.Location += RecoverView;
 
         }
         protected override void OnDestroy()
@@ -119,7 +119,7 @@ namespace torderex.cybevan.Blocks
                 TouchInputController.Instan.OnPinchUpdate -= touchController_OnPinchUpdate;
             }
 
-            torderex_BlocksCommandEvent.Location = torderex_BlocksCommandEvent.Location - RecoverView;
+            torderex_BlocksCommandEvent.Location -= RecoverView;
         }
 
         void InvokeEvent()
@@ -184,19 +184,17 @@ namespace torderex.cybevan.Blocks
                 // The pose only changes when the inverted state differs between the two layers.
                 if (iCurInv != iNextInv)
                 {
+                    BlocksModelData.Part mdPart = blocksBv.CurrentModelPartData;
+                    BlocksBuildData.Part bdPart = blocksBv.BuildData.parts[mdPart.partIndex];
+                    // Going back shows the current layer, so its flag picks the pose, while
+                    // OnLayerComplete uses the next layer's flag.
+                    if (iCurInv)
                     {
-                        BlocksModelData.Part mdPart = blocksBv.CurrentModelPartData;
-                        BlocksBuildData.Part bdPart = blocksBv.BuildData.parts[mdPart.partIndex];
-                        // Going back shows the current layer, so its flag picks the pose, while
-                        // OnLayerComplete uses the next layer's flag.
-                        if (iCurInv)
-                        {
-                            SetTransform(bdPart.stepInversionRootPos, bdPart.stepInversionRootRot, bdPart.StepInversionRootSca, true);
-                        }
-                        else
-                        {
-                            SetTransform(bdPart.stepRootPos, bdPart.stepRootRot, bdPart.StepRootSca, true);
-                        }
+                        SetTransform(bdPart.stepInversionRootPos, bdPart.stepInversionRootRot, bdPart.StepInversionRootSca, true);
+                    }
+                    else
+                    {
+                        SetTransform(bdPart.stepRootPos, bdPart.stepRootRot, bdPart.StepRootSca, true);
                     }
                 }
             }
@@ -214,17 +212,15 @@ namespace torderex.cybevan.Blocks
                 bool iNextInv = nextLayer.particles[0].isInversion;
                 if (iCurInv != iNextInv)
                 {
+                    BlocksModelData.Part mdPart = blocksBv.CurrentModelPartData;
+                    BlocksBuildData.Part bdPart = blocksBv.BuildData.parts[mdPart.partIndex];
+                    if (iNextInv)
                     {
-                        BlocksModelData.Part mdPart = blocksBv.CurrentModelPartData;
-                        BlocksBuildData.Part bdPart = blocksBv.BuildData.parts[mdPart.partIndex];
-                        if (iNextInv)
-                        {
-                            SetTransform(bdPart.stepInversionRootPos, bdPart.stepInversionRootRot, bdPart.StepInversionRootSca, true);
-                        }
-                        else
-                        {
-                            SetTransform(bdPart.stepRootPos, bdPart.stepRootRot, bdPart.StepRootSca, true);
-                        }
+                        SetTransform(bdPart.stepInversionRootPos, bdPart.stepInversionRootRot, bdPart.StepInversionRootSca, true);
+                    }
+                    else
+                    {
+                        SetTransform(bdPart.stepRootPos, bdPart.stepRootRot, bdPart.StepRootSca, true);
                     }
                 }
             }
@@ -292,7 +288,7 @@ namespace torderex.cybevan.Blocks
 
         void touchController_OnDragStart(Vector3 pos)
         {
-            UnityEngine.Debug.Log("a");
+            Debug.Log("a");
             // A drag that starts on UI leaves touchType unchanged, so it does not rotate the
             // model.
             if (TouchUtils.IsPointerOverUIObject(pos, out uiObj))

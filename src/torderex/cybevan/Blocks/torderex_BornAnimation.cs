@@ -76,11 +76,10 @@ namespace torderex.cybevan.Blocks
 		{
 			sculptGo = blocksBv.SculptT;
 			buildData = blocksBv.BuildData;
-			var _blocksBuildData = blocksBv.BuildData;
 			// The per-child delay comes from the build data, replacing the inspector value.
-			stepTime = _blocksBuildData.autoBuildSpeed;
+			stepTime = buildData.autoBuildSpeed;
 			// In key mode nothing is hidden and needMove stays false, so no animation plays.
-			if (_blocksBuildData.keyMode)
+			if (buildData.keyMode)
 			{
 				return;
 			}

@@ -75,11 +75,9 @@ namespace torderex.cybevan.Blocks
 			//最後零件不會移動
 			if (modelPart.partIndex < modelData.parts.Count-1)
 			{
-				BlocksBuildData.Part bd = blocksBv.BuildData.parts[modelPart.partIndex];
-			
-				targetPos = bd.minmapPos;
-				targetRot = Quaternion.Euler(bd.minmapRot);
-				targetSca = bd.minmapSca;
+				targetPos = buildPart.minmapPos;
+				targetRot = Quaternion.Euler(buildPart.minmapRot);
+				targetSca = buildPart.minmapSca;
 			
 				needMove = true;
 			}
